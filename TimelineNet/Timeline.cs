@@ -80,24 +80,27 @@ namespace TimelineNet
             sb.Append("<script src=\"http://api.simile-widgets.org/timeline/2.3.1/timeline-api.js?bundle=true\" type=\"text/javascript\"></script>\n");
             sb.Append("<script type=\"text/javascript\">\nwindow.addEventListener(\"load\", function () {\n");
             sb.Append("var theme = Timeline.ClassicTheme.create();\n");
-            sb.Append(string.Format("theme.event.label.width = {0};\ntheme.event.bubble.width = {1};\ntheme.event.bubble.height = {2};\n", LabelWidth, BubbleWidth, BubbleHeight));
+            // Sizes, track gaps and heights left at zero keep the widget's defaults.
+            if (LabelWidth > 0)
+                sb.Append(string.Format("theme.event.label.width = {0};\n", LabelWidth));
+            if (BubbleWidth > 0)
+                sb.Append(string.Format("theme.event.bubble.width = {0};\n", BubbleWidth));
+            if (BubbleHeight > 0)
+                sb.Append(string.Format("theme.event.bubble.height = {0};\n", BubbleHeight));
             sb.Append("var es = new Timeline.DefaultEventSource();\nvar bands = [];\n");
-            foreach (HotZoneBand band in Bands)
+            for (int i = 0; i < Bands.Count; i++)
             {
+                HotZoneBand band = Bands[i];
                 sb.Append(string.Format("bands.push(Timeline.createHotZoneBandInfo({{ zones: [], eventSource: es, theme: theme, width: \"{0}%\", intervalUnit: Timeline.DateTime.{1}, intervalPixels: {2}, overview: {3}",
                     band.Width, band.IntervalUnit.ToString().ToUpper().TrimEnd('S'), band.IntervalPixels, band.Overview ? "true" : "false"));
-                // A track gap or height left at zero keeps the widget's default.
                 if (band.TrackGap != 0)
                     sb.Append(string.Format(CultureInfo.InvariantCulture, ", trackGap: {0}", band.TrackGap));
                 if (band.TrackHeight != 0)
                     sb.Append(string.Format(CultureInfo.InvariantCulture, ", trackHeight: {0}", band.TrackHeight));
                 sb.Append(" }));\n");
-            }
-            for (int i = 0; i < Bands.Count; i++)
-            {
-                if (Bands[i].SynchWith >= 0)
-                    sb.Append(string.Format("bands[{0}].syncWith = {1};\n", i, Bands[i].SynchWith));
-                sb.Append(string.Format("bands[{0}].highlight = {1};\n", i, Bands[i].Highlight ? "true" : "false"));
+                if (band.SynchWith >= 0)
+                    sb.Append(string.Format("bands[{0}].syncWith = {1};\n", i, band.SynchWith));
+                sb.Append(string.Format("bands[{0}].highlight = {1};\n", i, band.Highlight ? "true" : "false"));
             }
             sb.Append(string.Format("Timeline.create(document.getElementById(\"{0}\"), bands);\n", ClientID));
             sb.Append(string.Format("es.loadXML(new DOMParser().parseFromString(\"{0}\", \"text/xml\"), document.location.href);\n", HttpUtility.JavaScriptStringEncode(EventsXml())));
