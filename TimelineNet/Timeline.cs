@@ -119,8 +119,8 @@ namespace TimelineNet
             StringBuilder sb = new StringBuilder("<data date-time-format=\"iso8601\">");
             foreach (Event ev in data ?? new TimelineData())
             {
-                sb.Append(string.Format("<event start=\"{0:s}\" end=\"{1:s}\" isDuration=\"{2}\" title=\"{3}\" image=\"{4}\" link=\"{5}\">{6}</event>",
-                    ev.Start, ev.End, ev.IsDuration ? "true" : "false", SecurityElement.Escape(ev.Title), ev.Image, ev.Link, ev.Description));
+                sb.Append(string.Format("<event start=\"{0:s}\" end=\"{1:s}\" isDuration=\"{2}\" title=\"{3}\"{4}{5}>{6}</event>",
+                    ev.Start, ev.End, ev.IsDuration ? "true" : "false", SecurityElement.Escape(ev.Title), Attribute("image", ev.Image), Attribute("link", ev.Link), ev.Description));
             }
             return sb.Append("</data>").ToString();
         }
@@ -146,6 +146,12 @@ namespace TimelineNet
                 data.Clear();
             }
             return data;
+        }
+
+        // An image or link that is null is left out, so the widget shows none.
+        static string Attribute(string name, string value)
+        {
+            return value == null ? "" : string.Format(" {0}=\"{1}\"", name, value);
         }
 
         static string Text(XmlNode item, string name)

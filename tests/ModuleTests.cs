@@ -54,7 +54,7 @@ namespace Tests
             Assert.Equal ("/Tab.aspx", response.Headers.Location.OriginalString);
             html = Site.Get (View);
             Assert.Contains ("style=\"height:250px;\"", html);
-            Assert.Equal ("<event start=\"2020-05-06T07:08:09\" end=\"2020-05-06T07:08:09\" isDuration=\"false\" title=\"One &amp; two\" image=\"\" link=\"http://127.0.0.1/a?b=1&amp;c=2\">&lt;b&gt;Hi&lt;/b&gt;</event>",
+            Assert.Equal ("<event start=\"2020-05-06T07:08:09\" end=\"2020-05-06T07:08:09\" isDuration=\"false\" title=\"One &amp; two\" link=\"http://127.0.0.1/a?b=1&amp;c=2\">&lt;b&gt;Hi&lt;/b&gt;</event>",
                 Site.Events (html).Elements ().Single ().ToString ());
             Assert.Equal ("250|" + Feed, Stored ());
         }
