@@ -15,7 +15,7 @@ namespace Tests
         public TimePhotoTests()
         {
             Directory.CreateDirectory (Path.Combine (Photos, "sub"));
-            foreach (string name in new[] { "photo.jpg", "sub/plain.jpg" })
+            foreach (string name in new[] { "photo.jpg", "intel.jpg", "sub/plain.jpg" })
                 if (!File.Exists (Path.Combine (Photos, name)))
                     File.Copy (Path.Combine (Site.Root, "tests/photos", Path.GetFileName (name)), Path.Combine (Photos, name));
         }
@@ -33,6 +33,8 @@ namespace Tests
             Assert.Contains ("width: \"10%\", intervalUnit: Timeline.DateTime.YEAR", html);
             XElement photo = Event ("photo.jpg");
             Assert.Equal ("2020-05-06T07:08:09", (string)photo.Attribute ("start"));
+            // intel.jpg has a capture date and no last-modified date.
+            Assert.Equal ("2020-05-06T07:08:09", (string)Event ("intel.jpg").Attribute ("start"));
             Assert.Contains ("Copyright : Jane &lt;Doe&gt;<br />", photo.Value);
             Assert.StartsWith ("TimePhoto.ashx?img=", (string)photo.Attribute ("image"));
             XElement plain = Event ("plain.jpg");

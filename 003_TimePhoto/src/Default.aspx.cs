@@ -46,9 +46,9 @@ namespace TimePhoto
             {
                 // Dating starts from the last-modified value in the EXIF data.
                 DateTime dt = item.Exif.DateTimeLastModified;
-                // The earlier of the last-modified date and the capture date wins, but a capture
-                // date of MinValue means it was never recorded and is ignored.
-                if (dt > item.Exif.DateTimeOriginal && item.Exif.DateTimeOriginal != DateTime.MinValue)
+                // The earlier of the last-modified date and the capture date wins; a date of
+                // MinValue means it was never recorded and is ignored.
+                if ((dt == DateTime.MinValue || dt > item.Exif.DateTimeOriginal) && item.Exif.DateTimeOriginal != DateTime.MinValue)
                     dt = item.Exif.DateTimeOriginal;
                 // MinValue here means neither EXIF date was set, so the file's creation time is
                 // used instead.
