@@ -36,7 +36,7 @@ PIDS="$PIDS $!"
 trap 'kill $PIDS' EXIT
 if [ "$1" = test ]; then
     for i in $(seq 60); do
-        curl -sf -o /dev/null http://127.0.0.1:8081/Default.aspx && break
+        curl -sfo /dev/null http://127.0.0.1:8080/TimePhoto.ashx && curl -sfo /dev/null http://127.0.0.1:8081/Default.aspx && break
         sleep 1
     done
     dotnet test tests
