@@ -52,8 +52,12 @@ namespace TimePhoto.Library
 
         public Exif(string fileName)
         {
-            byte[] file = File.ReadAllBytes (fileName);
-            string head = Encoding.ASCII.GetString (file, 0, Math.Min (file.Length, 65536));
+            // The byte order is read off the EXIF block near the start of the file.
+            byte[] start = new byte[65536];
+            int length;
+            using (FileStream stream = File.OpenRead (fileName))
+                length = stream.Read (start, 0, start.Length);
+            string head = Encoding.ASCII.GetString (start, 0, length);
             int exif = head.IndexOf ("Exif\0\0");
             bigEndian = exif >= 0 && exif + 6 < head.Length && head[exif + 6] == 'M';
             // libgdiplus gives the tags of an image read from a file, not of one read from a stream.
