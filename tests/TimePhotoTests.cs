@@ -49,7 +49,7 @@ namespace Tests
                 Assert.Equal (new Size (50, 37), img.Size);
             byte[] whole = Site.Client.GetByteArrayAsync ("http://127.0.0.1:8080/" + thumb.Replace ("&size=thumb", "")).Result;
             Assert.Equal (File.ReadAllBytes (Path.Combine (Site.Root, "tests/photos/photo.jpg")), whole);
-            foreach (string path in new[] { "run.sh", "missing.jpg" })
+            foreach (string path in new[] { "run.sh", "missing.jpg", "tests/photos/plain.jpg" })
                 Assert.Empty (Site.Get ("http://127.0.0.1:8080/TimePhoto.ashx?img=" + HttpUtility.UrlEncode (Path.Combine (Site.Root, path))));
         }
     }

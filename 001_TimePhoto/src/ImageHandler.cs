@@ -6,8 +6,8 @@ using System.IO;
 namespace TimePhoto
 {
     /// <summary>
-    /// This handler serves a JPEG image, or a scaled-down version of the
-    /// thumbnail stored in its EXIF data
+    /// This handler serves a JPEG image from the photo folder, or a scaled-down
+    /// version of the thumbnail stored in its EXIF data
     /// </summary>
     public class ImageHandler : IHttpHandler
     {
@@ -35,8 +35,9 @@ namespace TimePhoto
             context.Response.AddHeader ("Content-Type", "image/jpg");
 
             string File = context.Request ["img"];
+            string Folder = System.IO.Path.GetFullPath ("c:\\photos\\").TrimEnd (System.IO.Path.DirectorySeparatorChar) + System.IO.Path.DirectorySeparatorChar;
 
-            if (System.IO.File.Exists (File))
+            if (System.IO.File.Exists (File) && System.IO.Path.GetFullPath (File).StartsWith (Folder, StringComparison.Ordinal))
             {
                 if (System.IO.Path.GetExtension (File).ToLower () == ".jpg")
                 {
