@@ -5,8 +5,8 @@
 set -e
 cd "$(dirname "$0")"
 ROOT=$PWD
-dotnet build 003_TimePhoto/src/TimePhoto.csproj
-dotnet build 002_dnnTimeline/src/dnnTimeline.csproj
+dotnet build TimePhoto/TimePhoto.csproj
+dotnet build dnnTimeline/dnnTimeline.csproj
 mkdir -p 'c:\photos\'
 RUN=$(mktemp -d)
 cat > "$RUN/nginx.conf" <<CONF
@@ -17,8 +17,8 @@ http {
     access_log off;
     client_body_temp_path $RUN;
     fastcgi_temp_path $RUN;
-    server { listen 127.0.0.1:8080; root $ROOT/003_TimePhoto/src; location / { fastcgi_pass 127.0.0.1:9000; include fastcgi.conf; } }
-    server { listen 127.0.0.1:8081; root $ROOT/002_dnnTimeline/src; location / { fastcgi_pass 127.0.0.1:9001; include fastcgi.conf; } }
+    server { listen 127.0.0.1:8080; root $ROOT/TimePhoto; location / { fastcgi_pass 127.0.0.1:9000; include fastcgi.conf; } }
+    server { listen 127.0.0.1:8081; root $ROOT/dnnTimeline; location / { fastcgi_pass 127.0.0.1:9001; include fastcgi.conf; } }
 }
 CONF
 cat > "$RUN/fastcgi.conf" <<CONF
@@ -27,9 +27,9 @@ fastcgi_index Default.aspx;
 fastcgi_param SCRIPT_FILENAME \$document_root\$fastcgi_script_name;
 fastcgi_param PATH_INFO "";
 CONF
-fastcgi-mono-server4 /applications=/:"$ROOT/003_TimePhoto/src" /socket=tcp:127.0.0.1:9000 &
+fastcgi-mono-server4 /applications=/:"$ROOT/TimePhoto" /socket=tcp:127.0.0.1:9000 &
 PIDS=$!
-fastcgi-mono-server4 /applications=/:"$ROOT/002_dnnTimeline/src" /socket=tcp:127.0.0.1:9001 &
+fastcgi-mono-server4 /applications=/:"$ROOT/dnnTimeline" /socket=tcp:127.0.0.1:9001 &
 PIDS="$PIDS $!"
 nginx -c "$RUN/nginx.conf" -g 'daemon off;' &
 PIDS="$PIDS $!"
