@@ -48,37 +48,37 @@ namespace dnnTimeline.DesktopModules
                         rss = "http://blog.example/rss.aspx";
                 }
 
-                var theBand = new HotZoneBand(10, TimelineDateTime.Years, 100);
-                var theBand1 = new HotZoneBand(10, TimelineDateTime.Months, 100);
-                var theBand2 = new HotZoneBand(80, TimelineDateTime.Days, 100);
+                var yearBand = new HotZoneBand(10, TimelineDateTime.Years, 100);
+                var monthBand = new HotZoneBand(10, TimelineDateTime.Months, 100);
+                var dayBand = new HotZoneBand(80, TimelineDateTime.Days, 100);
 
                 // Order matters: the day band is added first so it sits at index 0, which
                 // SynchWith below refers to.
-                Timeline1.Bands.Add(theBand2);
-                Timeline1.Bands.Add(theBand1);
-                Timeline1.Bands.Add(theBand);
+                Timeline1.Bands.Add(dayBand);
+                Timeline1.Bands.Add(monthBand);
+                Timeline1.Bands.Add(yearBand);
 
                 // Only the year and month bands get overview, track and highlight settings; the
                 // day band keeps library defaults.
-                theBand.Overview = true;
-                theBand1.Overview = true;
+                yearBand.Overview = true;
+                monthBand.Overview = true;
                 
-                theBand.TrackGap = 0.5M;
-                theBand1.TrackGap = 0.5M;
+                yearBand.TrackGap = 0.5M;
+                monthBand.TrackGap = 0.5M;
 
-                theBand.TrackHeight = 1M;
-                theBand1.TrackHeight = 1M;
+                yearBand.TrackHeight = 1M;
+                monthBand.TrackHeight = 1M;
 
-                theBand.Highlight = true;
-                theBand1.Highlight = true;
+                yearBand.Highlight = true;
+                monthBand.Highlight = true;
 
                 Timeline1.LabelWidth = 300;
                 Timeline1.BubbleHeight = 300;
                 Timeline1.BubbleWidth = 300;
 
                 // Ties the month and year bands to band 0, the day band, so they scroll with it.
-                theBand1.SynchWith = 0;
-                theBand.SynchWith = 0;
+                monthBand.SynchWith = 0;
+                yearBand.SynchWith = 0;
 
                 Timeline1.DataUrl = rss;
                 Timeline1.DataSourceType = DataSourceTypes.Rss;
