@@ -29,8 +29,7 @@ namespace dnnTimeline.DesktopModules.dnnTimeline
                 }
                 if (ModuleSettings.ContainsKey("RSS"))
                 {
-                    string s = (string)ModuleSettings["RSS"];
-                    RSSTextBox.Text = s;
+                    RSSTextBox.Text = (string)ModuleSettings["RSS"];
                 }
             }
         }
@@ -42,10 +41,9 @@ namespace dnnTimeline.DesktopModules.dnnTimeline
             {
                 // Attempt to convert the number
                 double d = 0;
-                string s = HeightTextbox.Text;
                 // Text that isn't a number, and zero or negative values, are ignored without any
                 // message, so the old height stays.
-                if (double.TryParse(s, out d) && d > 0)
+                if (double.TryParse(HeightTextbox.Text, out d) && d > 0)
                 {
                     ModuleSettings["Height"] = d;
                 }
