@@ -55,21 +55,21 @@ namespace TimePhoto
                                 using (Bitmap img = (Bitmap)(Bitmap.FromStream (new MemoryStream (data))))
                                 {
                                     int ThumbnailSize = 50;
-                                    int width, height2;
+                                    int width, scaledHeight;
                                     if (img.Height > img.Width)
                                     {
-                                        height2 = ThumbnailSize;
+                                        scaledHeight = ThumbnailSize;
                                         width = (img.Width * ThumbnailSize) / img.Height;
                                     }
                                     else
                                     {
                                         width = ThumbnailSize;
-                                        height2 = (img.Height * ThumbnailSize) / img.Width;
+                                        scaledHeight = (img.Height * ThumbnailSize) / img.Width;
                                     }
 
                                     using (MemoryStream ms = new MemoryStream ())
                                     {
-                                        using (System.Drawing.Image imgnail = img.GetThumbnailImage (width, height2, null, IntPtr.Zero))
+                                        using (System.Drawing.Image imgnail = img.GetThumbnailImage (width, scaledHeight, null, IntPtr.Zero))
                                         {
                                             imgnail.Save (ms, System.Drawing.Imaging.ImageFormat.Jpeg);
                                         }
